@@ -22,9 +22,9 @@ public class Menu : MonoBehaviour
         GUI.Label(new Rect(20f, 50f, 200f, 50f), "Voiture.");
         GUI.contentColor = Color.black;
 		if (GUI.Button(new Rect(20f, 250f, 80f, 20f), "Niveau 1"))
-           	Application.LoadLevel("lvl1");
+           	Application.LoadLevel("lvl_0");
 		if (GUI.Button(new Rect(20f, 280f, 80f, 20f), "Niveau 2"))
-			Application.LoadLevel("lvl2");
+			Application.LoadLevel("lvl_1");
 			
        if (GUI.Button(new Rect(20f, Screen.height-100f, 80f, 20f), "Quitter"))
 			Application.Quit();

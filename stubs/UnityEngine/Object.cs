@@ -65,7 +65,7 @@ namespace UnityEngine
         public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
         public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 
-        public void SendMessage(string methodName) => Send(components, methodName);
+        public void SendMessage(string methodName) => Send(components, methodName, "SendMessage");
 
         public void BroadcastMessage(string methodName)
         {
@@ -76,15 +76,15 @@ namespace UnityEngine
                 t.children.ForEach(Collect);
             }
             Collect(transform);
-            Send(all, methodName);
+            Send(all, methodName, "BroadcastMessage");
         }
 
-        static void Send(List<Component> receivers, string methodName)
+        static void Send(List<Component> receivers, string methodName, string how)
         {
             bool received = false;
             foreach (var c in receivers.ToArray())
                 received |= Engine.Call(c, methodName);
-            if (!received) Debug.Log("SendMessage " + methodName + " has no receiver!");
+            if (!received) Debug.Log(how + " " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name) => Engine.objects.Find(g => g.name == name);
