@@ -15,9 +15,10 @@ public class FileUtils{
 			if(type == null){
 				type = System.Type.GetType(typeName);
 			}
-			// Only ghost data types may be deserialized; any other type throws
+			// Only ghost and top time data types may be deserialized; any other type throws
 			// SerializationException.
-			if(type == typeof(Ghost) || type == typeof(MeshInfo) || type == typeof(MeshInfo[]) || type == typeof(List<MeshInfo>)){
+			if(type == typeof(Ghost) || type == typeof(MeshInfo) || type == typeof(MeshInfo[]) || type == typeof(List<MeshInfo>)
+				|| type == typeof(TopTime) || type == typeof(PlayerTime) || type == typeof(List<PlayerTime>) || type == typeof(List<float>)){
 				return type;
 			}
 			throw new SerializationException("Unexpected type in save file: " + typeName);
