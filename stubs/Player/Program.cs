@@ -39,9 +39,9 @@ static class Program
   /// <summary>One frame, and the first frame of a level that it loaded. Frames take real time while a WWW request runs.</summary>
   static void Step()
   {
-    if (WWW.Pending > 0) Thread.Sleep((int)(Engine.FrameTime * 1000));
     Engine.Frame();
     if (Engine.LevelLoaded) Engine.Frame();
+    if (WWW.Pending > 0) Thread.Sleep((int)(Engine.FrameTime * 1000));
   }
 
   static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
