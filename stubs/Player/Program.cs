@@ -2,6 +2,7 @@
 // stand-in and runs its frames as the typed commands ask, one command a line (see README.md).
 // Where the physics engine would report something, a command says it instead.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -45,7 +46,8 @@ static class Program
   }
 
   static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
-  static T Find<T>() where T : Component => Engine.Objects.Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+  static IEnumerable<T> All<T>() where T : Component => Engine.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null);
+  static T Find<T>() where T : Component => All<T>().FirstOrDefault();
 
   static void Run(string line)
   {
@@ -57,7 +59,7 @@ static class Program
     switch (command)
     {
       case "click":
-        var b = Engine.Objects.Select(g => g.GetComponent<button>()).FirstOrDefault(c => c != null && c.id == arg);
+        var b = All<button>().FirstOrDefault(c => c.id == arg);
         if (b == null) Console.WriteLine("no 3D button " + arg);
         else b.OnMouseDown();
         Step();
@@ -136,7 +138,7 @@ static class Program
         Step();
         break;
       case "physics":
-        foreach (var w in Engine.Objects.Select(g => g.GetComponent<WheelCollider>()).Where(w => w != null))
+        foreach (var w in All<WheelCollider>())
         {
           w.rpm = Number(args[0]);
           w.GroundHit.sidewaysSlip = Number(args[1]);
@@ -158,7 +160,7 @@ static class Program
     Console.WriteLine("level: " + Application.loadedLevelName);
     foreach (var c in GUI.Calls)
       Console.WriteLine(c.kind + " \"" + Escaped(c.text) + "\"" + (c.color.Equals(Color.white) ? "" : " " + c.color));
-    foreach (var t in Engine.Objects.Select(g => g.GetComponent<TextMesh>()).Where(t => t != null))
+    foreach (var t in All<TextMesh>())
       Console.WriteLine(t.name + ": " + Escaped(t.text));
     var menu = Find<MainMenu>();
     if (menu != null)

@@ -188,7 +188,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, LandscapeLeft }
 
     public static class Screen
     {
@@ -198,7 +198,7 @@ namespace UnityEngine
         public static ScreenOrientation orientation;
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace, Tab, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { None, Escape, Space }
 
     public struct Touch
     {
