@@ -173,8 +173,8 @@ static class Program
       + " brakeTorque " + F(car.BackLeftWheel.brakeTorque));
     Console.WriteLine("lights: stop " + F(car.stop_1.intensity) + " " + F(car.stop_2.intensity) + " arriere " + F(car.arriere.intensity));
     Console.WriteLine("engine pitch " + F(car.audio.pitch) + ", fieldOfView " + F(car.currentCamera.fieldOfView));
-    var playing = Engine.Objects.Where(g => g.particleSystem != null && g.particleSystem.isPlaying)
-      .Select(g => (g.transform.parent == null ? "" : g.transform.parent.name + "/") + g.name);
+    var playing = All<ParticleSystem>().Where(p => p.isPlaying)
+      .Select(p => (p.transform.parent == null ? "" : p.transform.parent.name + "/") + p.name);
     Console.WriteLine("playing: " + string.Join(", ", playing));
     Console.WriteLine("car sounds: " + string.Join(", ", car.audio.OneShots.Select(s => s?.name)) + "; explosions " + car.rigidbody.Explosions.Count);
     var colours = new[] { "car", "cpu0", "cpu1", "cpu2" }.Select(GameObject.Find).Where(g => g != null)

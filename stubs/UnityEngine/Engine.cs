@@ -96,7 +96,8 @@ namespace UnityEngine
         {
             var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                 null, Type.EmptyTypes, null);
-            if (m == null || (c.gameObject != null && !objects.Contains(c.gameObject))) return m != null;
+            if (m == null) return false;
+            if (!objects.Contains(c.gameObject)) return true;
             try
             {
                 m.Invoke(c, null);
@@ -119,12 +120,7 @@ namespace UnityEngine
             }
             if (!(obj is GameObject g)) return;
             g.transform.parent = null;
-            void Drop(Transform t)
-            {
-                objects.Remove(t.gameObject);
-                t.children.ForEach(Drop);
-            }
-            Drop(g.transform);
+            foreach (var t in g.transform.Subtree()) objects.Remove(t.gameObject);
         }
     }
 

@@ -2,6 +2,7 @@
 // the transform hierarchy and messages sent by name.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -49,13 +50,8 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 
-        public Component GetComponentInChildren(Type type)
-        {
-            var c = GetComponent(type);
-            foreach (var child in transform.children)
-                c ??= child.gameObject.GetComponentInChildren(type);
-            return c;
-        }
+        public Component GetComponentInChildren(Type type) =>
+            transform.Subtree().Select(t => t.gameObject.GetComponent(type)).FirstOrDefault(c => c != null);
 
         public Renderer renderer => GetComponent<Renderer>();
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
@@ -67,19 +63,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) => Send(components, methodName, "SendMessage");
 
-        public void BroadcastMessage(string methodName)
-        {
-            var all = new List<Component>();
-            void Collect(Transform t)
-            {
-                all.AddRange(t.gameObject.components);
-                t.children.ForEach(Collect);
-            }
-            Collect(transform);
-            Send(all, methodName, "BroadcastMessage");
-        }
+        public void BroadcastMessage(string methodName) =>
+            Send(transform.Subtree().SelectMany(t => t.gameObject.components), methodName, "BroadcastMessage");
 
-        static void Send(List<Component> receivers, string methodName, string how)
+        static void Send(IEnumerable<Component> receivers, string methodName, string how)
         {
             bool received = false;
             foreach (var c in receivers.ToArray())
@@ -124,6 +111,9 @@ namespace UnityEngine
         }
 
         public Transform Find(string name) => children.Find(c => c.name == name);
+
+        /// <summary>This transform, then its descendants, depth first.</summary>
+        internal IEnumerable<Transform> Subtree() => children.SelectMany(c => c.Subtree()).Prepend(this);
     }
 
     public class Behaviour : Component
