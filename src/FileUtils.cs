@@ -29,18 +29,24 @@ public class FileUtils{
 		// Creates subfolders such as "save/" first. FileMode.Create overwrites an existing file.
 		Directory.CreateDirectory(Path.GetDirectoryName(Application.persistentDataPath + "/" + file));
 		Stream stream = File.Open(Application.persistentDataPath + "/" + file, FileMode.Create);
-		BinaryFormatter bformatter = new BinaryFormatter();
-		bformatter.Serialize(stream, obj);
-		stream.Close();
+		try{
+			BinaryFormatter bformatter = new BinaryFormatter();
+			bformatter.Serialize(stream, obj);
+		}finally{
+			stream.Close();
+		}
 	}
 	
 	public static object ReadObjectFromFile(string file){
 		object obj = null;
 		Stream stream = File.Open(Application.persistentDataPath + "/" + file, FileMode.Open);
-		BinaryFormatter bformatter = new BinaryFormatter();
-		bformatter.Binder = new SaveDataBinder();
-		obj = bformatter.Deserialize(stream);
-		stream.Close();
+		try{
+			BinaryFormatter bformatter = new BinaryFormatter();
+			bformatter.Binder = new SaveDataBinder();
+			obj = bformatter.Deserialize(stream);
+		}finally{
+			stream.Close();
+		}
 		return obj;
 	}
 

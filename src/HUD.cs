@@ -73,6 +73,10 @@ public partial class HUD : MonoBehaviour
       {
         AudioListener.pause = true;
       }
+      else if (!paused)
+      {
+        AudioListener.pause = false;
+      }
     }
   }
 
@@ -641,7 +645,7 @@ public partial class HUD : MonoBehaviour
     }
     else if (pos > (pts.Count - 10))
     {
-      l.AddRange(safeGetRange(pts, Math.Max(1, pts.Count - 10), 9));
+      l.AddRange(safeGetRange(pts, Math.Max(1, pts.Count - 9), 9));
     }
     else
     {

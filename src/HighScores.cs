@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using UnityEngine;
 
@@ -56,7 +57,7 @@ public class HighScores
     var ARGS = "l="+level;
     if(playerTime != null)
     {
-      ARGS += "&t=" + playerTime.BestTime + "&n=" + WWW.EscapeURL(playerTime.PlayerName);
+      ARGS += "&t=" + playerTime.BestTime.ToString(CultureInfo.InvariantCulture) + "&n=" + WWW.EscapeURL(playerTime.PlayerName);
     }
     Debug.Log(BASE_URL+"?"+ARGS);
     www = new WWW(BASE_URL + "?" + ARGS);
@@ -91,7 +92,7 @@ public class HighScores
       {
         continue;
       }
-      var pt = new PlayerTime(elements[1], float.Parse(elements[0]), null, pos);
+      var pt = new PlayerTime(elements[1], float.Parse(elements[0], CultureInfo.InvariantCulture), null, pos);
       pos++;
       l.Add(pt);
     }

@@ -26,11 +26,13 @@ public class Race : MonoBehaviour
 		// PlayerPosition object both arrays share.
 		Array.Copy(positions, sortedPositions, positions.Length);
 		Array.Sort(sortedPositions);
+		// Empty slots (fewer than four players) sort first and take no rank.
+		int empty = Array.FindIndex(sortedPositions, p => p != null);
 		for(int i = 0; i < sortedPositions.Length; i++)
 		{
 			if(sortedPositions[i] != null && sortedPositions[i].id == id)
 			{
-				sortedPositions[i].position = i+1;
+				sortedPositions[i].position = i+1-empty;
 				return sortedPositions[i] ;
 			}
 		}

@@ -185,7 +185,7 @@ public class Voiture : MonoBehaviour {
 			
 			foreach(Touch t in Input.touches){
 				if(t.position.x <= leftScreen*2){
-					steerAxis = Mathf.Min(1.0f, Mathf.Max(-1.0f, (t.position.x - leftScreen)/leftScreen)*2.0f);
+					steerAxis = Mathf.Min(1.0f, Mathf.Max(-1.0f, (t.position.x - leftScreen)/leftScreen*2.0f));
 				}
 				if(t.position.x > leftScreen*4){
 					motorAxis = Mathf.Min(1.0f, Mathf.Max(-1.0f, (((rightScreen - (Screen.height - t.position.y))*-2/rightScreen) - 2.0f)*-2.0f));

@@ -53,7 +53,7 @@ public class LevelTests
   {
     var shows = Play.Shows(Play.Run(Play.Race + "key Space\naxis Vertical 1\nshow\nphysics 2000 0 30\nshow\naxis Vertical -1\nshow\n"
       + "axis Vertical 0\naxis Horizontal 1\nshow\naxis Horizontal 0\ntouch 80 240\nshow\ntouch 700 300\nshow\ntouch\n"
-      + "physics 0 3 0\nshow\nphysics 0 1 0\nshow\n"));
+      + "physics 0 3 0\nshow\nphysics 0 1 0\nshow\ntouch 0 240\nshow\n"));
     Assert.Contains("car: motorTorque 300 steerAngle 0 brakeTorque 0\nlights: stop 0.4 0.4 arriere 0.2", shows[0]);
     Assert.Contains("car: motorTorque 60 steerAngle 0 brakeTorque 0", shows[1]);
     Assert.Contains("fieldOfView 52", shows[1]);
@@ -63,6 +63,7 @@ public class LevelTests
     Assert.Contains("car: motorTorque 60 steerAngle 0 brakeTorque 0", shows[5]);
     Assert.Contains("playing: car/FrontLeftWheel, car/FrontRightWheel, car/BackLeftWheel, car/BackRightWheel, cp_1/ps1", shows[6]);
     Assert.Contains("playing: cp_1/ps1\n", shows[7]);
+    Assert.Contains("car: motorTorque 0 steerAngle -20 brakeTorque 0", shows[8]);
   }
 
   [Fact]

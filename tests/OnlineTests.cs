@@ -89,6 +89,14 @@ public class OnlineTests
     Assert.Contains("TextField \"abcde\" black", shows[3]);
     Assert.Contains("Button \"Submit Online\"", shows[4]);
     Assert.Single(server.Get("l=0").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+
+    // Under a comma locale, eleven faster times: the player's own 12th row is still shown.
+    using var crowded = new ScoresServer();
+    for (int i = 1; i <= 11; i++) crowded.Get("l=0&t=1." + i + "&n=p" + i);
+    var last = Play.Run(Play.TimeTrial + "key Space\n" + Play.Laps(5) + "press Submit Online\ntype me\npress Submit !\nwait 1\nshow\n",
+      proxy: crowded.Url, culture: "de_DE.UTF-8");
+    Assert.Matches("Label \"p1  1,10\\d*\" \\.1\"", last);
+    Assert.Matches("Label \"me  3,\\d+\" \\.12\"", last);
   }
 
   [Fact]

@@ -8,13 +8,14 @@ static class Play
 {
   public static string NewData() => Directory.CreateTempSubdirectory().FullName;
 
-  public static string Run(string commands, string data = null, string proxy = null)
+  public static string Run(string commands, string data = null, string proxy = null, string culture = null)
   {
     var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
     start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
     start.ArgumentList.Add("--data");
     start.ArgumentList.Add(data ?? NewData());
     start.Environment["http_proxy"] = proxy ?? "";
+    if (culture != null) start.Environment["LC_ALL"] = culture;
     using var player = Process.Start(start);
     player.StandardInput.Write(commands);
     player.StandardInput.Close();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,15 @@ public class RulesTests
     Race.refreshPosition(2, 2, 1f, false, 0f, 2);
     Race.refreshPosition(3, 3, 0f, false, 0f, 1);
     Assert.Equal(new[] { 1, 2, 3, 4 }, Ranks());
+  }
+
+  [Fact]
+  public void EmptySlotsTakeNoRank()
+  {
+    typeof(Race).GetField("positions", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new PlayerPosition[4]);
+    Race.refreshPosition(0, 2, 5f, false, 0f, 1);
+    Race.refreshPosition(2, 3, 5f, false, 0f, 1);
+    Assert.Equal(new[] { 2, 1 }, new[] { Race.getPosition(0).position, Race.getPosition(2).position });
   }
 
   [Fact]
