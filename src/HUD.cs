@@ -102,7 +102,7 @@ public partial class HUD : MonoBehaviour
     } catch ( Exception ) {}
     try
     {
-      if (Race.TYPE == 0)
+      if (Race.TYPE == Race.TYPE_RACE)
       {
         try
         {
@@ -202,7 +202,7 @@ public partial class HUD : MonoBehaviour
   {
     hideAds();
     finalPosition = Race.getPosition(0);
-    if (Race.TYPE == 1)
+    if (Race.TYPE == Race.TYPE_TIME)
     {
       topPos = HighScores.submitTime(levelId, new PlayerTime(Properties.PlayerName, currentTime, CPTime, -1));
       if (topPos == 0)
@@ -284,7 +284,7 @@ public partial class HUD : MonoBehaviour
   private void drawInformations(PlayerPosition position)
   {
     GUI.skin.label.alignment = TextAnchor.UpperLeft;
-    if (Race.TYPE == 0)
+    if (Race.TYPE == Race.TYPE_RACE)
     {
       GUI.contentColor = Color.white;
       GUI.skin = skin_pos_big;
@@ -346,7 +346,7 @@ public partial class HUD : MonoBehaviour
   private int onlineState = ONLINE_NONE;
   private void drawTop()
   {
-    if (Race.TYPE == 0)
+    if (Race.TYPE == Race.TYPE_RACE)
     {
       return;
     }
@@ -525,7 +525,7 @@ public partial class HUD : MonoBehaviour
     drawSound();
     GUI.skin = skin_pos_big;
     GUI.skin.label.alignment = TextAnchor.MiddleCenter;
-    if (Race.TYPE == 0)
+    if (Race.TYPE == Race.TYPE_RACE)
     {
       if (finalPosition.position <= 1)
       {
