@@ -170,7 +170,7 @@ public partial class HUD : MonoBehaviour
     {
       AdvertisementHandler.EnableAds();
     }
-    catch (Exception e)
+    catch (Exception)
     {
       // ignored
     }
@@ -182,7 +182,7 @@ public partial class HUD : MonoBehaviour
     {
       AdvertisementHandler.HideAds();
     }
-    catch(Exception e)
+    catch(Exception)
     {
       // ignored
     }
@@ -352,7 +352,6 @@ public partial class HUD : MonoBehaviour
     }
 
     int fontSize;
-    GUIStyle top;
     if(Properties.ONLINETOP)
     {
       if (!loaded && submitted == 0 && onlineState == ONLINE_NONE && onlineBestPlayersTimes == null)

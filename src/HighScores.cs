@@ -19,7 +19,7 @@ public class HighScores
     {
       FileUtils.SaveObjectToFile("save/" + level + ".top", tops[level]);
     }
-    catch (Exception e) {}
+    catch (Exception) {}
     return pos;
   }
 
@@ -31,7 +31,7 @@ public class HighScores
       {
         tops[level] = (TopTime)FileUtils.ReadObjectFromFile("save/" + level + ".top");
       }
-      catch (Exception ex)
+      catch (Exception)
       {
         tops[level] = new TopTime();
       }
