@@ -65,8 +65,7 @@ public class HighScores
 
   public static List<PlayerTime> response()
   {
-    string text = www.text;
-    return parse(text);
+    return parse(www.text);
   }
 
   public static bool requestHasCrashed()

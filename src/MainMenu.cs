@@ -90,8 +90,7 @@ public class MainMenu : MonoBehaviour, ButtonHandler {
 		}
 
 		// The default colour index is 3, so colors must hold at least four materials.
-		int id = PlayerPrefs.GetInt("color", 3);
-		Race.COLOR_ID = id;
+		Race.COLOR_ID = PlayerPrefs.GetInt("color", 3);
 		colorCar.renderer.material = colors[Race.COLOR_ID];
 		Race.COLORS = colors;
 	}
